@@ -188,6 +188,11 @@ public class StageManager : MonoBehaviour
         isRowUp = false;
     }
 
+    public void SpeedUp()
+    {
+        Time.timeScale = 2;
+    }
+
     public void Create()
     {
         if (brickManager != null)
