@@ -39,6 +39,7 @@ namespace UnityEngine
             Engine.pendingStart.Clear();
             Engine.coroutines.Clear();
             Engine.invokes.Clear();
+            Engine.later.Clear();
             SceneManager.pending = null;
             Time.time = Time.unscaledTime = Time.realtimeSinceStartup = Time.deltaTime = Time.unscaledDeltaTime = 0f;
             Time.frameCount = 0;
@@ -70,6 +71,9 @@ namespace UnityEngine
             Time.deltaTime = seconds * Time.timeScale;
             float frameTime = Time.time + Time.deltaTime;
 
+            var actions = Engine.later.ToArray();
+            Engine.later.Clear();
+            foreach (var action in actions) action();
             Engine.RunStarts();
             while (fixedTime + Time.fixedDeltaTime <= frameTime + 0.0001f)
             {

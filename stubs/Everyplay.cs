@@ -89,10 +89,14 @@ public static class Everyplay
     public static void FaceCamRequestRecordingPermission()
     {
         Debug.Log("Everyplay: face camera permission granted");
-        if (FaceCamRecordingPermission != null)
+        // The answer comes later, as from the phone's permission dialog: on the next frame.
+        Engine.later.Add(() =>
         {
-            FaceCamRecordingPermission(true);
-        }
+            if (FaceCamRecordingPermission != null)
+            {
+                FaceCamRecordingPermission(true);
+            }
+        });
     }
 
     public static void FaceCamStartSession()

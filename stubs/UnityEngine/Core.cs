@@ -552,6 +552,7 @@ namespace UnityEngine
         internal static List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<Invocation> invokes = new List<Invocation>();
+        internal static List<Action> later = new List<Action>();
         internal static bool holding;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 

@@ -182,12 +182,12 @@ namespace UnityEngine.EventSystems
                 if (entry.eventID == id && entry.callback != null) entry.callback.Invoke(eventData);
         }
 
-        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
-        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
-        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
-        public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
-        public virtual void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag, eventData); }
-        public virtual void OnDrag(PointerEventData eventData) { Execute(EventTriggerType.Drag, eventData); }
-        public virtual void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag, eventData); }
+        public virtual void OnPointerDown(PointerEventData data) { Execute(EventTriggerType.PointerDown, data); }
+        public virtual void OnPointerUp(PointerEventData data) { Execute(EventTriggerType.PointerUp, data); }
+        public virtual void OnPointerClick(PointerEventData data) { Execute(EventTriggerType.PointerClick, data); }
+        public virtual void OnPointerExit(PointerEventData data) { Execute(EventTriggerType.PointerExit, data); }
+        public virtual void OnBeginDrag(PointerEventData data) { Execute(EventTriggerType.BeginDrag, data); }
+        public virtual void OnDrag(PointerEventData data) { Execute(EventTriggerType.Drag, data); }
+        public virtual void OnEndDrag(PointerEventData data) { Execute(EventTriggerType.EndDrag, data); }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction): nothing is drawn; listeners added in code, called in order.
+// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction): nothing is drawn;
+// listeners added in code are called in order.
 using System;
 using System.Collections.Generic;
 
