@@ -102,11 +102,15 @@ public class StageManager : MonoBehaviour
                 brickManager.Init(backupData.brickData);
             }
 
+            if (shooter != null)
+            {
+                shooter.SetBallCount(backupData.ballCount);
+            }
+
             if(!isGameOver)
             {
                 if (shooter != null)
                 {
-                    shooter.SetBallCount(backupData.ballCount);
                     shooter.ShotReady();
                 }
             }
