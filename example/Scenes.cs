@@ -77,11 +77,9 @@ public static class Scenes
     }
 
     // The recording HUD lives on across scenes (DontDestroyOnLoad in its Awake, so it is a root with its own
-    // Canvas). Unity would destroy a second copy in its Awake; here the second copy is simply not built.
+    // Canvas); the copy built when the Title scene opens again destroys itself in its Awake.
     static void BuildEveryplayHUD()
     {
-        if (MyEveryplayHUD.Instance != null) return;
-
         Transform root = MakeCanvas("MyEveryplayHUD");
         MyEveryplayHUD everyplay = root.gameObject.AddComponent<MyEveryplayHUD>();
         everyplay.canvas = root.GetComponent<Canvas>();

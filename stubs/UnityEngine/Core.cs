@@ -26,7 +26,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
@@ -73,7 +72,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
 
         public GameObject(string name, params Type[] types)
@@ -193,14 +191,13 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
+        public string tag { get { return go.tag; } }
         public override string name { get { return go.name; } set { go.name = value; } }
 
         /// Called when the component is attached by AddComponent or by Instantiate (after its fields are copied).
         protected internal virtual void OnAdded() { }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
@@ -215,16 +212,6 @@ namespace UnityEngine
         public bool enabled
         {
             get { return isEnabled; }
-            set
-            {
-                if (isEnabled == value) return;
-                isEnabled = value;
-                if (this is MonoBehaviour mb && go.activeInHierarchy && mb.awoken)
-                {
-                    if (value) { Engine.Call(mb, "OnEnable"); Engine.QueueStart(mb); }
-                    else Engine.Call(mb, "OnDisable");
-                }
-            }
         }
 
         public bool isActiveAndEnabled { get { return isEnabled && go.activeInHierarchy; } }
@@ -244,8 +231,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
 
@@ -254,16 +239,9 @@ namespace UnityEngine
             Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, rate = repeatRate });
         }
 
-        public void CancelInvoke() { CancelInvoke(null); }
-
         public void CancelInvoke(string methodName)
         {
             Engine.invokes.RemoveAll(i => i.owner == this && (methodName == null || i.method == methodName));
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
         }
     }
 
@@ -276,19 +254,9 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-        public int childCount { get { return children.Count; } }
+        public Transform parent { get { return parentTransform; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
-        public Transform Find(string childName)
-        {
-            foreach (var child in children)
-            {
-                if (child.name == childName) return child;
-            }
-            return null;
-        }
 
         public Vector3 lossyScale
         {
@@ -325,8 +293,7 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -400,13 +367,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { return predicate(); } }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
@@ -452,8 +412,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return buttons[button]; }
         public static bool GetMouseButtonDown(int button) { return buttons[button] && !lastButtons[button]; }
         public static bool GetMouseButtonUp(int button) { return !buttons[button] && lastButtons[button]; }
-        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !lastKeys.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && lastKeys.Contains(key); }
 
         internal static void EndFrame()
@@ -483,7 +441,6 @@ namespace UnityEngine
         }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isPlaying { get { return true; } }
         public static void Quit() { EngineHost.QuitRequested = true; }
     }
 
@@ -512,12 +469,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { var v = Get(key); return v == null ? defaultValue : int.Parse(v); }
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-        public static float GetFloat(string key, float defaultValue = 0f) { var v = Get(key); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-        public static string GetString(string key, string defaultValue = "") { return Get(key) ?? defaultValue; }
-        public static void SetString(string key, string value) { Set(key, value); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void Save() { File.WriteAllText(loadedFrom ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Values)); }
         internal static void Forget() { values = null; }
     }
@@ -822,7 +773,7 @@ namespace UnityEngine
 
         static bool Serialised(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || f.IsLiteral) return false;
+            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
             if (f.DeclaringType.Assembly == typeof(Engine).Assembly) return true;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
         }

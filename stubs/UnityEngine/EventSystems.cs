@@ -11,7 +11,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
@@ -26,12 +25,9 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
-
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
         public Vector2 delta { get; set; }
-        public InputButton button { get; set; }
         public GameObject pointerPress { get; set; }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }

@@ -15,8 +15,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<UnityAction> listeners;
 
         public void AddListener(UnityAction call) { (listeners ??= new List<UnityAction>()).Add(call); }
-        public void RemoveListener(UnityAction call) { listeners?.Remove(call); }
-        public void RemoveAllListeners() { listeners?.Clear(); }
 
         public void Invoke()
         {
@@ -31,8 +29,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<UnityAction<T0>> listeners;
 
         public void AddListener(UnityAction<T0> call) { (listeners ??= new List<UnityAction<T0>>()).Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners?.Remove(call); }
-        public void RemoveAllListeners() { listeners?.Clear(); }
 
         public void Invoke(T0 arg0)
         {

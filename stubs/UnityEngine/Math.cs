@@ -14,8 +14,6 @@ namespace UnityEngine
         public static Vector2 zero => new Vector2(0f, 0f);
         public static Vector2 one => new Vector2(1f, 1f);
         public static Vector2 up => new Vector2(0f, 1f);
-        public static Vector2 down => new Vector2(0f, -1f);
-        public static Vector2 left => new Vector2(-1f, 0f);
         public static Vector2 right => new Vector2(1f, 0f);
 
         public float sqrMagnitude => x * x + y * y;
@@ -38,13 +36,11 @@ namespace UnityEngine
             return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
         }
 
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-        public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
@@ -56,7 +52,6 @@ namespace UnityEngine
 
         public override bool Equals(object other) => other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
         public override int GetHashCode() => System.HashCode.Combine(x, y);
-        public override string ToString() => "(" + Mathf.Format(x) + ", " + Mathf.Format(y) + ")";
     }
 
     [System.Serializable]
@@ -65,23 +60,18 @@ namespace UnityEngine
         public float x, y, z;
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 down => new Vector3(0f, -1f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
-        public static Vector3 back => new Vector3(0f, 0f, -1f);
 
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float)System.Math.Sqrt(x * x + y * y + z * z);
 
         public Vector3 normalized => Normalize(this);
-
-        public void Normalize() { this = Normalize(this); }
 
         public static Vector3 Normalize(Vector3 v)
         {
@@ -100,8 +90,6 @@ namespace UnityEngine
 
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-
-        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -166,7 +154,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
-            set { this = Euler(value); }
         }
 
         static float Wrap(float degrees)
@@ -177,8 +164,6 @@ namespace UnityEngine
         }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-
-        public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
         // The rotation whose forward (+Z) is `forward` and whose up is as near `upwards` as it can be.
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -233,15 +218,6 @@ namespace UnityEngine
             Vector3 t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
         }
-
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
-        public override bool Equals(object other) =>
-            other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-        public override int GetHashCode() => System.HashCode.Combine(x, y, z, w);
-        public override string ToString() =>
-            "(" + Mathf.Format(x) + ", " + Mathf.Format(y) + ", " + Mathf.Format(z) + ", " + Mathf.Format(w) + ")";
     }
 
     [System.Serializable]
@@ -250,26 +226,17 @@ namespace UnityEngine
         public float r, g, b, a;
 
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public static Color Lerp(Color a, Color b, float t)
         {
             t = Mathf.Clamp01(t);
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
-
-        public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        public static Color operator *(Color a, float d) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-        public static bool operator ==(Color a, Color b) =>
-            Mathf.Approximately(a.r, b.r) && Mathf.Approximately(a.g, b.g)
-            && Mathf.Approximately(a.b, b.b) && Mathf.Approximately(a.a, b.a);
-        public static bool operator !=(Color a, Color b) => !(a == b);
 
         public override bool Equals(object other) =>
             other is Color c && r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a);
@@ -287,21 +254,6 @@ namespace UnityEngine
         {
             this.x = x; this.y = y; this.width = width; this.height = height;
         }
-
-        public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
-        public Vector2 position => new Vector2(x, y);
-        public Vector2 size => new Vector2(width, height);
-        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-
-        public bool Contains(Vector2 point) =>
-            point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-
-        public override string ToString() =>
-            "(x:" + Mathf.Format(x) + ", y:" + Mathf.Format(y)
-            + ", width:" + Mathf.Format(width) + ", height:" + Mathf.Format(height) + ")";
     }
 
     public static class Mathf
@@ -309,31 +261,18 @@ namespace UnityEngine
         public const float PI = (float)System.Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
-        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
 
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
-        public static float Min(params float[] values) { float m = values[0]; foreach (float v in values) m = Min(m, v); return m; }
-        public static int Min(params int[] values) { int m = values[0]; foreach (int v in values) m = Min(m, v); return m; }
-        public static float Max(params float[] values) { float m = values[0]; foreach (float v in values) m = Max(m, v); return m; }
-        public static int Max(params int[] values) { int m = values[0]; foreach (int v in values) m = Max(m, v); return m; }
 
         public static float Abs(float f) => System.Math.Abs(f);
-        public static int Abs(int i) => System.Math.Abs(i);
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Floor(float f) => (float)System.Math.Floor(f);
-        public static float Ceil(float f) => (float)System.Math.Ceiling(f);
-        public static float Round(float f) => (float)System.Math.Round(f);
         public static int FloorToInt(float f) => (int)System.Math.Floor(f);
         public static int CeilToInt(float f) => (int)System.Math.Ceiling(f);
         public static int RoundToInt(float f) => (int)System.Math.Round(f);
@@ -343,9 +282,6 @@ namespace UnityEngine
         public static float Atan2(float y, float x) => (float)System.Math.Atan2(y, x);
         public static float Sqrt(float f) => (float)System.Math.Sqrt(f);
         public static float Pow(float f, float p) => (float)System.Math.Pow(f, p);
-
-        public static bool Approximately(float a, float b) =>
-            Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
 
         // Unity prints vector parts with one decimal.
         internal static string Format(float f) => f.ToString("F1", CultureInfo.InvariantCulture);
@@ -359,41 +295,16 @@ namespace UnityEngine
 
         // max exclusive; max <= min gives min.
         public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;
-
-        // Both ends inclusive.
-        public static float Range(float min, float max) => min + (max - min) * value;
-
-        public static float value => (float)(rng.Next(0x1000001) / (double)0x1000000);
     }
 
     [System.Serializable]
     public struct LayerMask
     {
-        static readonly string[] builtinNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-
         int mask;
 
-        public int value { get => mask; set => mask = value; }
+        public int value { get => mask; }
 
-        public static implicit operator int(LayerMask m) => m.mask;
         public static implicit operator LayerMask(int value) => new LayerMask { mask = value };
-
-        public static int NameToLayer(string layerName)
-        {
-            int i = System.Array.IndexOf(builtinNames, layerName);
-            return string.IsNullOrEmpty(layerName) ? -1 : i;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (string n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer >= 0) m |= 1 << layer;
-            }
-            return m;
-        }
     }
 
     [System.Serializable]
@@ -421,12 +332,6 @@ namespace UnityEngine
                 System.Array.Sort(keyframes, (p, q) => p.time.CompareTo(q.time));
             }
         }
-
-        public int length => keyframes.Length;
-        public Keyframe this[int index] => keyframes[index];
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 
         public float Evaluate(float time)
         {

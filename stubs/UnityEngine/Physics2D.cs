@@ -22,7 +22,6 @@ namespace UnityEngine
         // As Box2D: a sleeping body has no velocity.
         public void Sleep() { sleeping = true; m_Velocity = Vector2.zero; }
         public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
 
         internal void Simulate(float step, List<Collider2D> statics)
         {
@@ -243,9 +242,7 @@ namespace UnityEngine
         public Collider2D collider { get; private set; }
         public Collider2D otherCollider { get; private set; }
         public Vector2 relativeVelocity { get; private set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
-        public Rigidbody2D rigidbody { get { return collider.GetComponent<Rigidbody2D>(); } }
     }
 
     // 3D collision: only the parameter type of OnCollisionEnter(Collision); never sent here.
@@ -260,8 +257,6 @@ namespace UnityEngine
         public Vector2 centroid;
         public Vector2 point;
         public Vector2 normal;
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.GetComponent<Rigidbody2D>() : null; } }
     }
 
     public static class Physics2D

@@ -18,31 +18,18 @@ namespace UnityEngine
         public Material material
         {
             get { return ownMaterial ?? (ownMaterial = new Material()); }
-            set { ownMaterial = value; }
         }
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public class LineRenderer : Renderer
     {
         // Never changed in place: a clone may share the array with its original.
         Vector3[] positions = { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 1f) };
-
-        public int positionCount
-        {
-            get { return positions.Length; }
-            set
-            {
-                Vector3[] resized = new Vector3[Mathf.Max(0, value)];
-                System.Array.Copy(positions, resized, Mathf.Min(positions.Length, resized.Length));
-                positions = resized;
-            }
-        }
 
         // As in Unity, sets at most positionCount points.
         public void SetPositions(Vector3[] points)
@@ -67,11 +54,6 @@ namespace UnityEngine
 
         public void SetTextureScale(string propertyName, Vector2 scale) { scales[propertyName] = scale; }
         public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
-
-        public Vector2 GetTextureScale(string propertyName)
-            => scales.TryGetValue(propertyName, out Vector2 scale) ? scale : new Vector2(1f, 1f);
-        public Vector2 GetTextureOffset(string propertyName)
-            => offsets.TryGetValue(propertyName, out Vector2 offset) ? offset : new Vector2(0f, 0f);
     }
 
     // A blank placeholder picture with a name.
@@ -231,8 +213,6 @@ namespace UnityEngine
             playing = true;
             playingUntil = Time.time + duration;
         }
-
-        public void Stop() { playing = false; }
     }
 
     // An orthographic camera without rotation: maps screen pixels inside its pixel rectangle to the world.
@@ -271,15 +251,6 @@ namespace UnityEngine
             return new Vector3(centre.x + (position.x - pixels.x - pixels.width / 2f) * UnitsPerPixel,
                 centre.y + (position.y - pixels.y - pixels.height / 2f) * UnitsPerPixel,
                 centre.z + position.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Rect pixels = pixelRect;
-            Vector3 centre = transform.position;
-            return new Vector3(pixels.x + pixels.width / 2f + (position.x - centre.x) / UnitsPerPixel,
-                pixels.y + pixels.height / 2f + (position.y - centre.y) / UnitsPerPixel,
-                position.z - centre.z);
         }
     }
 

@@ -9,7 +9,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface IUserProfile
     {
-        string userName { get; }
         string id { get; }
     }
 
@@ -21,21 +20,10 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IScore
     {
-        string leaderboardID { get; }
         long value { get; }
         string formattedValue { get; }
         string userID { get; }
         int rank { get; }
-    }
-
-    public interface ISocialPlatform
-    {
-        ILocalUser localUser { get; }
-        void ReportScore(long score, string board, System.Action<bool> callback);
-        void LoadScores(string leaderboardID, System.Action<IScore[]> callback);
-        void ReportProgress(string achievementID, double progress, System.Action<bool> callback);
-        void ShowAchievementsUI();
-        void ShowLeaderboardUI();
     }
 
     class LocalUser : ILocalUser
@@ -65,7 +53,7 @@ namespace UnityEngine.SocialPlatforms
         public int rank { get; set; }
     }
 
-    public class Local : ISocialPlatform
+    public class Local
     {
         readonly LocalUser user = new LocalUser();
         // board -> user -> best score

@@ -22,7 +22,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
@@ -59,23 +58,20 @@ namespace UnityEngine.UI
         }
     }
 
-    // As in Unity, a Selectable takes pointer down/up/enter/exit itself (here nothing to show for them).
-    public class Selectable : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler,
-        IPointerExitHandler
+    // As in Unity, a Selectable takes pointer down/up/exit itself (here nothing to show for them).
+    public class Selectable : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
 
         public bool interactable = true;
         public Transition transition = Transition.ColorTint;
         public Graphic targetGraphic;
-        public ColorBlock colors = ColorBlock.defaultColorBlock;
 
         public virtual bool IsInteractable() { return interactable; }
         public virtual bool IsActive() { return isActiveAndEnabled; }
 
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void OnPointerEnter(PointerEventData eventData) { }
         public virtual void OnPointerExit(PointerEventData eventData) { }
     }
 
