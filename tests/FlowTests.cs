@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
-using LitJson;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -12,30 +10,6 @@ using Xunit;
 
 public class FlowTests : GameTest
 {
-    string Backup => Path.Combine(folder, "Backup.dat");
-
-    void Save(bool over, int rows, int revives, bool ads, int balls, params BrickInfo[] bricks)
-    {
-        var data = new BackupData { isGameOver = over, reviveCount = revives, isReviveAds = ads, ballCount = balls,
-            brickData = new BrickData { rowCount = rows, bricks = bricks } };
-        Directory.CreateDirectory(folder);
-        File.WriteAllBytes(Backup, Encoding.Unicode.GetBytes(JsonMapper.ToJson(data)));
-    }
-
-    static BrickInfo B(int x, int y, int hp, int type = 0, int etc = 0)
-    {
-        return new BrickInfo { type = type, hp = hp, position = x + "," + y, etc = etc };
-    }
-
-    static string Printed(Action action)
-    {
-        TextWriter old = Console.Out;
-        var writer = new StringWriter();
-        Console.SetOut(writer);
-        try { action(); } finally { Console.SetOut(old); }
-        return writer.ToString();
-    }
-
     static int Coins()
     {
         return int.Parse(TextOf("Coin"));
@@ -43,23 +17,14 @@ public class FlowTests : GameTest
 
     static float[] Ys()
     {
-        return UnityEngine.Object.FindObjectsOfType<Brick>().Select(b => b.transform.position.y).OrderBy(y => y).ToArray();
-    }
-
-    void Restart()
-    {
-        EngineHost.Reset();
-        Application.persistentDataPath = folder;
-        UnityEngine.Random.InitState(1);
-        SceneManager.LoadScene("Title");
-        host.Frames(1);
+        return Bricks().Select(b => b.transform.position.y).OrderBy(y => y).ToArray();
     }
 
     [Fact]
     public void ReviveWithCoinsPaysLiftsTheBricksAndRaisesThePrice()
     {
         PlayerPrefs.SetInt("Coin", 250);
-        Save(true, 13, 0, false, 6, B(-102, -175, 13));
+        SaveGame(13, new[] { Piece(0, 13, -102, -175) }, 6, over: true);
         Play();
         Assert.Equal("100", TextOf("RevivePrice"));
         Run("click Coin", "wait 1");
@@ -75,7 +40,7 @@ public class FlowTests : GameTest
     [Fact]
     public void ReviveByAdPlaysItOnceAGame()
     {
-        Save(true, 13, 0, false, 1, B(-102, -175, 13));
+        SaveGame(13, new[] { Piece(0, 13, -102, -175) }, over: true);
         Play();
         Assert.Equal("Free", TextOf("AdsText"));
         Assert.Contains("playing rewardedVideo", Printed(() => Run("click Ads", "wait 1")));
@@ -90,22 +55,22 @@ public class FlowTests : GameTest
     [Fact]
     public void CancelShowsTheResultAndItsButtonsLeave()
     {
-        Save(true, 120, 0, false, 1, B(-102, -175, 120));
+        SaveGame(120, new[] { Piece(0, 120, -102, -175) }, over: true);
         Play();
         string printed = Printed(() => Run("click Cancel", "wait 1"));
         Assert.Contains("Analytics: Play Game {Score=120, TotalCoins=0}", printed);
         Assert.Equal("120", TextOf("ResultScore"));
         Assert.Equal("120", TextOf("ResultBest"));
         Assert.NotNull(GameObject.Find("New"));
-        Assert.Equal("medal2", GameObject.Find("ResultMedal").GetComponent<Image>().sprite.name);
+        Assert.Equal("medal2", SpriteOf("ResultMedal"));
         Assert.Equal("1st", TextOf("ResultRank"));
-        Assert.False(File.Exists(Backup));
+        Assert.False(File.Exists(BackupFile));
         Run("click Title", "wait 1");
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
-        Save(true, 50, 0, false, 1, B(-102, -175, 50));
+        SaveGame(50, new[] { Piece(0, 50, -102, -175) }, over: true);
         Run("click Play", "wait 1", "click Cancel", "wait 1");
         Assert.Null(GameObject.Find("New"));
-        Assert.Equal("medal1", GameObject.Find("ResultMedal").GetComponent<Image>().sprite.name);
+        Assert.Equal("medal1", SpriteOf("ResultMedal"));
         Run("click Retry", "wait 1");
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
         Assert.Null(GameObject.Find("ResultUI"));
@@ -116,7 +81,7 @@ public class FlowTests : GameTest
     public void ShareWritesAPngAndHandsItOn()
     {
         NativeShare.LastShared = null;
-        Save(true, 20, 0, false, 1, B(-102, -175, 20));
+        SaveGame(20, new[] { Piece(0, 20, -102, -175) }, over: true);
         Play();
         Run("click Cancel", "wait 1", "click Share", "wait 0.1");
         string path = Path.Combine(folder, "GLShareImage.png");
@@ -165,7 +130,7 @@ public class FlowTests : GameTest
     {
         Play();
         ShootUp();
-        Assert.True(File.Exists(Backup));
+        Assert.True(File.Exists(BackupFile));
         Run("click Pause", "click Resume");
         Assert.Null(GameObject.Find("PauseUI"));
         ShootUp();
@@ -175,13 +140,14 @@ public class FlowTests : GameTest
         Assert.Equal("1", TextOf("Score"));
         Run("click Pause", "click Title", "wait 1");
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
-        Assert.False(File.Exists(Backup));
+        Assert.False(File.Exists(BackupFile));
     }
 
     [Fact]
     public void ASavedGameIsRestored()
     {
-        Save(false, 12, 2, true, 7, B(-120, -145, 12), B(40, -115, 5, 0, 1), B(120, 125, 9, 1), B(-40, 65, 8, 2, 1), B(80, 35, -1, 3, 0));
+        SaveGame(12, new[] { Piece(0, 12, -120, -145), Piece(0, 5, 40, -115, 1), Piece(1, 9, 120, 125),
+            Piece(2, 8, -40, 65, 1), Piece(3, -1, 80, 35) }, 7, revives: 2, ads: true);
         Play();
         string shown = Shown();
         Assert.Equal("12", TextOf("Score"));
@@ -219,7 +185,7 @@ public class FlowTests : GameTest
     {
         Play();
         int normal = TurnFrames(false);
-        File.Delete(Backup);
+        File.Delete(BackupFile);
         Restart();
         Play();
         int fast = TurnFrames(true);
@@ -331,13 +297,6 @@ public class FlowTests : GameTest
         Assert.Equal(Vector3.one * 2, target.transform.localScale);
         hit.SendMessage("OnCollisionEnter", new Collision());
         Assert.Equal(Vector3.one, target.transform.localScale);
-    }
-
-    void Pointer(float x, float y, bool down)
-    {
-        EngineHost.SetMouse(new Vector2(x, y));
-        EngineHost.SetMouseButton(0, down);
-        host.Frames(1);
     }
 
     [Fact]

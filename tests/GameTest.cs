@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Text;
+using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -17,11 +19,18 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
+        host = new Host(output);
+        Restart();
+    }
+
+    // A fresh start of the program on the same save folder; `before` runs once the engine is reset.
+    protected void Restart(Action before = null)
+    {
         EngineHost.Reset();
         Application.persistentDataPath = folder;
+        before?.Invoke();
         UnityEngine.Random.InitState(1);
         Scenes.Install();
-        host = new Host(output);
         SceneManager.LoadScene("Title");
         host.Frames(1);
     }
@@ -52,6 +61,26 @@ public abstract class GameTest : IDisposable
         return GameObject.Find(name).GetComponent<Button>();
     }
 
+    protected static string SpriteOf(string name)
+    {
+        return GameObject.Find(name).GetComponent<Image>().sprite.name;
+    }
+
+    protected static Brick[] Bricks()
+    {
+        return UnityEngine.Object.FindObjectsOfType<Brick>();
+    }
+
+    // What `action` writes to the console.
+    protected static string Printed(Action action)
+    {
+        TextWriter old = Console.Out;
+        var writer = new StringWriter();
+        Console.SetOut(writer);
+        try { action(); } finally { Console.SetOut(old); }
+        return writer.ToString();
+    }
+
     protected string Shown()
     {
         output.GetStringBuilder().Clear();
@@ -69,5 +98,38 @@ public abstract class GameTest : IDisposable
     protected void ShootUp(float seconds = 12)
     {
         Run("drag 360 400 360 900", "wait " + seconds);
+    }
+
+    // Moves the mouse to (x, y) with the left button down or up, for one frame.
+    protected void Pointer(float x, float y, bool down)
+    {
+        EngineHost.SetMouse(new Vector2(x, y));
+        EngineHost.SetMouseButton(0, down);
+        host.Frames(1);
+    }
+
+    protected string BackupFile => Path.Combine(folder, "Backup.dat");
+
+    protected static BrickInfo Piece(int type, int hp, float x, float y, int etc = 0)
+    {
+        return new BrickInfo { type = type, hp = hp, position = x + "," + y, etc = etc };
+    }
+
+    // Writes the saved game the Game scene restores, as StageManager writes it.
+    protected void SaveGame(BackupData data)
+    {
+        Directory.CreateDirectory(folder);
+        File.WriteAllBytes(BackupFile, Encoding.Unicode.GetBytes(JsonMapper.ToJson(data)));
+    }
+
+    protected void SaveGame(int rows, BrickInfo[] bricks = null, int balls = 1, bool over = false, int revives = 0, bool ads = false)
+    {
+        SaveGame(new BackupData { ballCount = balls, isGameOver = over, reviveCount = revives, isReviveAds = ads,
+            brickData = new BrickData { rowCount = rows, bricks = bricks ?? new BrickInfo[0] } });
+    }
+
+    protected BackupData SavedGame()
+    {
+        return JsonMapper.ToObject<BackupData>(Encoding.Unicode.GetString(File.ReadAllBytes(BackupFile)));
     }
 }

@@ -1,26 +1,10 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Text;
-using LitJson;
 using UnityEngine;
 using Xunit;
 
 public class PlayTests : GameTest
 {
-    static BrickInfo B(int type, int hp, int x, int y, int etc = 0)
-    {
-        return new BrickInfo { type = type, hp = hp, position = x + "," + y, etc = etc };
-    }
-
-    void Restore(int balls, int rows, params BrickInfo[] bricks)
-    {
-        BackupData data = new BackupData { ballCount = balls, brickData = new BrickData { rowCount = rows, bricks = bricks } };
-        Directory.CreateDirectory(folder);
-        File.WriteAllBytes(folder + "/Backup.dat", Encoding.Unicode.GetBytes(JsonMapper.ToJson(data)));
-        Play();
-    }
-
     bool Until(Func<bool> done, float seconds = 10)
     {
         for (int i = 0; i < seconds * 60 && !done(); i++) host.Frames(1);
@@ -32,19 +16,11 @@ public class PlayTests : GameTest
         return GameObject.Find(name) != null;
     }
 
-    static Brick[] Bricks()
-    {
-        return UnityEngine.Object.FindObjectsOfType<Brick>();
-    }
-
     // Presses at (360, 400) and holds the press at (x, y).
     void Aim(float x, float y)
     {
-        EngineHost.SetMouse(new Vector2(360, 400));
-        EngineHost.SetMouseButton(0, true);
-        host.Frames(1);
-        EngineHost.SetMouse(new Vector2(x, y));
-        host.Frames(1);
+        Pointer(360, 400, true);
+        Pointer(x, y, true);
     }
 
     [Fact]
@@ -94,7 +70,8 @@ public class PlayTests : GameTest
     [Fact]
     public void ShotFiresBallsOneByOneWithMoreDamage()
     {
-        Restore(450, 5, B(0, 9, -120, 95));
+        SaveGame(5, new[] { Piece(0, 9, -120, 95) }, 450);
+        Play();
         Run("drag 360 400 360 900");
         int first = UnityEngine.Object.FindObjectsOfType<Ball>().Length;
         Run("wait 2");
@@ -103,17 +80,14 @@ public class PlayTests : GameTest
         Assert.Equal(20, damage.Length);
         Assert.Equal(10, damage.Count(d => d == 23));
         Assert.Equal(10, damage.Count(d => d == 22));
-        TextWriter console = Console.Out;
-        StringWriter printed = new StringWriter();
-        Console.SetOut(printed);
-        try { Social.ShowAchievementsUI(); } finally { Console.SetOut(console); }
-        Assert.Contains("YOUR_GOOGLE_PLAY_ACHIEVEMENT_ID: 100%", printed.ToString());
+        Assert.Contains("YOUR_GOOGLE_PLAY_ACHIEVEMENT_ID: 100%", Printed(Social.ShowAchievementsUI));
     }
 
     [Fact]
     public void HitsTakeDamageOffBricks()
     {
-        Restore(4, 72, B(0, 9, 120, -95), B(0, 1, 0, -35, 1), B(0, 1, 0, 25), B(0, 5, 0, 85));
+        SaveGame(72, new[] { Piece(0, 9, 120, -95), Piece(0, 1, 0, -35, 1), Piece(0, 1, 0, 25), Piece(0, 5, 0, 85) }, 4);
+        Play();
         Run("drag 360 400 360 900", "wait 0.4");
         // The first ball, sent nearly horizontally (3 degrees) at the side of the brick on the right.
         Ball ball = Find<Shooter>().groupBall.GetChild(0).GetComponent<Ball>();
@@ -139,7 +113,7 @@ public class PlayTests : GameTest
         Assert.Equal(shooter.ballMark.transform.position.x, shooter.transform.position.x);
         Assert.All(Bricks(), b => Assert.Equal(b.GetHP() == 1 ? 155f : 185f, b.transform.position.y));
         Assert.Equal("2", TextOf("Score"));
-        BackupData saved = JsonMapper.ToObject<BackupData>(Encoding.Unicode.GetString(File.ReadAllBytes(folder + "/Backup.dat")));
+        BackupData saved = SavedGame();
         Assert.Equal(2, saved.brickData.rowCount);
         Run("drag 360 400 360 900");
         Assert.NotNull(Find<Ball>());
@@ -148,7 +122,8 @@ public class PlayTests : GameTest
     [Fact]
     public void BonusBallBecomesADummyAndJoins()
     {
-        Restore(1, 5, B(0, 9, -120, 95), B(3, -1, 0, 5));
+        SaveGame(5, new[] { Piece(0, 9, -120, 95), Piece(3, -1, 0, 5) });
+        Play();
         Shooter shooter = Find<Shooter>();
         Run("drag 360 400 360 900", "wait 1.5");
         Assert.Equal(-200, Find<Dummy>().transform.position.y);
@@ -161,7 +136,9 @@ public class PlayTests : GameTest
     [Fact]
     public void CrowAndThunderTakeHits()
     {
-        Restore(3, 10, B(2, 1, 0, -55), B(0, 1, -80, -55), B(0, 3, 80, -55), B(0, 3, -80, -25), B(1, 2, 0, 35));
+        SaveGame(10, new[] { Piece(2, 1, 0, -55), Piece(0, 1, -80, -55), Piece(0, 3, 80, -55),
+            Piece(0, 3, -80, -25), Piece(1, 2, 0, 35) }, 3);
+        Play();
         Crow crow = Find<Crow>();
         Run("drag 360 400 360 900");
         Assert.True(Until(() => Active("ThunderParticle(Clone)")));
@@ -174,7 +151,8 @@ public class PlayTests : GameTest
     [Fact]
     public void ClearingEveryBrickShowsClear()
     {
-        Restore(9, 20, Enumerable.Range(0, 9).Select(i => B(0, 1, 0, -65 + 30 * i)).ToArray());
+        SaveGame(20, Enumerable.Range(0, 9).Select(i => Piece(0, 1, 0, -65 + 30 * i)).ToArray(), 9);
+        Play();
         Run("drag 360 400 360 900");
         Assert.True(Until(() => Active("Clear3")));
         Assert.Equal("Awesome!", TextOf("Clear3"));

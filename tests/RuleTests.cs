@@ -1,32 +1,10 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text;
-using LitJson;
 using UnityEngine;
 using Xunit;
 
 public class RuleTests : GameTest
 {
-    static string BackupPath => Application.persistentDataPath + "/Backup.dat";
-
-    static BrickInfo P(int type, int hp, float x, float y, int etc = 0)
-    {
-        return new BrickInfo { type = type, hp = hp, position = x + "," + y, etc = etc };
-    }
-
-    static void Save(int rows, BrickInfo[] pieces = null, int balls = 1, bool over = false, int revives = 0, bool ads = false)
-    {
-        var data = new BackupData { ballCount = balls, isGameOver = over, reviveCount = revives, isReviveAds = ads,
-            brickData = new BrickData { rowCount = rows, bricks = pieces ?? new BrickInfo[0] } };
-        File.WriteAllBytes(BackupPath, Encoding.Unicode.GetBytes(JsonMapper.ToJson(data)));
-    }
-
-    static BackupData Saved()
-    {
-        return JsonMapper.ToObject<BackupData>(Encoding.Unicode.GetString(File.ReadAllBytes(BackupPath)));
-    }
-
     static string Key(BrickInfo b)
     {
         return b.type + " " + b.hp + " " + b.etc + " " + b.position;
@@ -40,7 +18,7 @@ public class RuleTests : GameTest
     public void RevivePriceAndCoinsShort(int revives, int price)
     {
         PlayerPrefs.SetInt("Coin", price - 1);
-        Save(3, over: true, revives: revives);
+        SaveGame(3, over: true, revives: revives);
         Play();
         ReviveUI revive = Find<ReviveUI>();
         Assert.Equal(price.ToString(), TextOf("RevivePrice"));
@@ -83,7 +61,7 @@ public class RuleTests : GameTest
     [InlineData(200, 3)]
     public void MedalByScore(int score, int medal)
     {
-        Save(score, over: true);
+        SaveGame(score, over: true);
         Play();
         Run("click Cancel", "wait 0.5");
         Assert.Contains("image ResultMedal medal" + medal + " ", Shown());
@@ -99,7 +77,7 @@ public class RuleTests : GameTest
     [InlineData(45, "3x5 2x15")]
     public void BallDamagePast20(int balls, string damages)
     {
-        Save(1, balls: balls);
+        SaveGame(1, balls: balls);
         Play();
         Run("drag 360 400 360 900", "wait 2");
         var fired = Object.FindObjectsOfType<Ball>().GroupBy(b => b.GetDamage()).OrderByDescending(g => g.Key);
@@ -122,7 +100,7 @@ public class RuleTests : GameTest
         var kinds = new List<string>();
         for (int i = 0; i < 12; i++)
         {
-            Save(rows);
+            SaveGame(rows);
             GameManager.Instance.MoveScene("Game");
             Run("wait 0.1");
             Run("key Z", "wait 0.5");
@@ -141,18 +119,18 @@ public class RuleTests : GameTest
     public void BackupKeepsEveryPiece()
     {
         BrickInfo[] pieces = {
-            P(0, 5, -120, 155), P(0, 6, -80, 155, 1), P(0, 8, -40, 155, 2), P(1, 9, 0, 125, -1),
-            P(2, 10, 40, 125, 0), P(2, 4, 80, 125, 1), P(3, -1, 120, 125, 1), P(3, -1, -120, 95, 2),
-            P(4, -1, -80, 95, 1) };
-        Save(12, pieces, balls: 7, revives: 2, ads: true);
+            Piece(0, 5, -120, 155), Piece(0, 6, -80, 155, 1), Piece(0, 8, -40, 155, 2), Piece(1, 9, 0, 125, -1),
+            Piece(2, 10, 40, 125, 0), Piece(2, 4, 80, 125, 1), Piece(3, -1, 120, 125, 1), Piece(3, -1, -120, 95, 2),
+            Piece(4, -1, -80, 95, 1) };
+        SaveGame(12, pieces, balls: 7, revives: 2, ads: true);
         Play();
         Run("key Z", "wait 2");
-        BackupData saved = Saved();
+        BackupData saved = SavedGame();
         var keys = saved.brickData.bricks.Select(Key).ToList();
         foreach (BrickInfo b in pieces.Where(b => b.type < 4))
         {
             float[] at = b.position.Split(',').Select(float.Parse).ToArray();
-            Assert.Contains(Key(P(b.type, b.hp, at[0], at[1] - 30, b.etc)), keys);
+            Assert.Contains(Key(Piece(b.type, b.hp, at[0], at[1] - 30, b.etc)), keys);
         }
         Assert.DoesNotContain(saved.brickData.bricks, b => b.type == 4);
         Assert.Equal(new object[] { 13, 9, 2, true, false },
@@ -170,10 +148,10 @@ public class RuleTests : GameTest
     [InlineData(-117f, true)]
     public void DeadLine(float y, bool over)
     {
-        Save(3, new[] { P(0, 5, -120, y) });
+        SaveGame(3, new[] { Piece(0, 5, -120, y) });
         Play();
         Run("key Z", "wait 1");
-        BackupData saved = Saved();
+        BackupData saved = SavedGame();
         Assert.Equal(4, saved.brickData.rowCount);
         Assert.Equal(over, saved.isGameOver);
         Assert.Equal(over, Shown().Contains("ReviveTitle"));
@@ -192,9 +170,9 @@ public class RuleTests : GameTest
     [InlineData(9, 3, 3, 500)]
     public void ClearByBrickCount(int bricks, int type, int balls, int coins)
     {
-        var pieces = new List<BrickInfo> { P(2, 1, 0, -85, 1) };
-        for (int i = 0; i < bricks; i++) pieces.Add(P(0, 1, 0, -55 + 30 * i));
-        Save(3, pieces.ToArray());
+        var pieces = new List<BrickInfo> { Piece(2, 1, 0, -85, 1) };
+        for (int i = 0; i < bricks; i++) pieces.Add(Piece(0, 1, 0, -55 + 30 * i));
+        SaveGame(3, pieces.ToArray());
         Play();
         Run("drag 360 400 360 900", "wait 2");
         string shown = Shown();

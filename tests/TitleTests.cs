@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,38 +7,6 @@ using Xunit;
 public class TitleTests : GameTest
 {
     const string Board = "YOUR_GOOGLE_PLAY_LEADERBOARD_ID";
-
-    // A fresh start of the program on the same save folder; `before` runs once the engine is reset.
-    void Restart(Action before = null)
-    {
-        EngineHost.Reset();
-        Application.persistentDataPath = folder;
-        before?.Invoke();
-        Scenes.Install();
-        SceneManager.LoadScene("Title");
-        host.Frames(1);
-    }
-
-    string Printed(params string[] commands)
-    {
-        TextWriter saved = Console.Out;
-        StringWriter printed = new StringWriter();
-        Console.SetOut(printed);
-        try
-        {
-            Run(commands);
-        }
-        finally
-        {
-            Console.SetOut(saved);
-        }
-        return printed.ToString();
-    }
-
-    static string SpriteOf(string name)
-    {
-        return GameObject.Find(name).GetComponent<Image>().sprite.name;
-    }
 
     static bool ButtonSoundPlaying()
     {
@@ -100,7 +66,7 @@ public class TitleTests : GameTest
     public void LeaderboardAndAchievementsAreShown()
     {
         Social.Active.AddScore("rival", 500, Board);
-        string printed = Printed("click Leaderboard", "click Achievement");
+        string printed = Printed(() => Run("click Leaderboard", "click Achievement"));
         Assert.Contains("Leaderboards:", printed);
         Assert.Contains("1. rival 500", printed);
         Assert.Contains("Achievements:", printed);
@@ -158,13 +124,13 @@ public class TitleTests : GameTest
         Run("click Record");
         Assert.Equal("rec_stop", SpriteOf("Record"));
         Assert.False(ButtonOf("Share").interactable);
-        Assert.Contains("playing the last recording", Printed("click Record"));
+        Assert.Contains("playing the last recording", Printed(() => Run("click Record")));
         Assert.Equal("rec_start", SpriteOf("Record"));
         Run("click FaceCam");
         Assert.Equal("cam_on", SpriteOf("FaceCam"));
         Run("click FaceCam");
         Assert.Equal("cam_off", SpriteOf("FaceCam"));
-        string printed = Printed("click Share", "click Everyplay");
+        string printed = Printed(() => Run("click Share", "click Everyplay"));
         Assert.Contains("showing the sharing window", printed);
         Assert.Contains("showing the Everyplay screen", printed);
         Run("drag 215 1140 700 1270");
