@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -167,6 +168,36 @@ public class FlowTests : GameTest
         Play();
         Assert.Equal("400", TextOf("RevivePrice"));
         Assert.False(ButtonOf("Ads").interactable);
+    }
+
+    [Fact]
+    public void ASavedGameKeepsFractionsInACommaLocale()
+    {
+        SaveGame(12, new[] { Piece(0, 12, -120.5f, -145) });
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Play();
+            Assert.Contains("Brick(Clone) brick1 (-120.5, -145) hp 12", Shown());
+            ShootUp();
+            Assert.Contains("-120.5,-175", SavedGame().brickData.bricks.Select(b => b.position));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void ABrokenSaveStartsANewGame()
+    {
+        SaveGame(12, new[] { Piece(0, 12, -120, -145) });
+        byte[] bytes = File.ReadAllBytes(BackupFile);
+        File.WriteAllBytes(BackupFile, bytes.Take(bytes.Length / 2).ToArray());
+        Play();
+        Assert.Equal("1", TextOf("Score"));
+        Assert.NotEmpty(Bricks());
     }
 
     int TurnFrames(bool speed)

@@ -147,5 +147,12 @@ public class TitleTests : GameTest
         Assert.Equal(0.1f, rect.y, 3);
         Assert.Equal(1f, rect.width, 3);
         Assert.Equal(0.8f, rect.height, 3);
+        // Sized instead of letterboxed, the camera keeps its size through turns of the screen
+        Find<PlayerCamera>().isChangeRect = false;
+        EngineHost.SetScreen(1600, 720);
+        host.Frames(1);
+        EngineHost.SetScreen(720, 1600);
+        host.Frames(1);
+        Assert.Equal(320f, Camera.main.orthographicSize, 3);
     }
 }

@@ -199,9 +199,9 @@ public class Shooter : MonoBehaviour
             touchLine.SetPositions(new Vector3[] { start, end });
             touchLine.enabled = true;
 
-            Tiling2 = new Vector2(distance / lineTileSize, 1f);
+            Tiling2 = new Vector2(distance / touchLineTileSize, 1f);
 
-            Offset2 -= Vector2.right * lineSpeed * Time.deltaTime;
+            Offset2 -= Vector2.right * touchLineSpeed * Time.deltaTime;
             Offset2.x = Offset2.x % 1f;
 
             touchLine.material.SetTextureScale("_MainTex", Tiling2);

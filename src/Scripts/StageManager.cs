@@ -87,7 +87,14 @@ public class StageManager : MonoBehaviour
 
             if(!string.IsNullOrEmpty(jsonData))
             {
-                backupData = JsonMapper.ToObject<BackupData>(jsonData);
+                try
+                {
+                    backupData = JsonMapper.ToObject<BackupData>(jsonData);
+                }
+                catch (System.Exception)
+                {
+                    // a broken backup starts a new game
+                }
             }
         }
 

@@ -615,7 +615,11 @@ namespace UnityEngine
                 component.gameObject.components.Remove(component);
                 return;
             }
-            var go = (GameObject)obj;
+            if (!(obj is GameObject go))
+            {
+                obj.destroyed = true;   // an asset, such as a texture
+                return;
+            }
             foreach (Transform child in go.transform) DestroyNow(child.gameObject);
             foreach (var c in go.components.ToArray())
             {

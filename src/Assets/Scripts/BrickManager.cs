@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class BrickManager : MonoBehaviour
@@ -87,7 +88,7 @@ public class BrickManager : MonoBehaviour
                     Brick t = GetBrick();
                     string[] pos = data.bricks[i].position.Split(',');
                     t.Init(this, data.bricks[i].hp, data.bricks[i].etc);
-                    t.transform.position = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), 0);
+                    t.transform.position = new Vector3(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture), 0);
                     t.gameObject.SetActive(true);
                     visibleBricks.Add(t);
                 }
@@ -96,7 +97,7 @@ public class BrickManager : MonoBehaviour
                     Crow t = GetCrow();
                     string[] pos = data.bricks[i].position.Split(',');
                     t.Init(this, data.bricks[i].hp);
-                    t.transform.position = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), 0);
+                    t.transform.position = new Vector3(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture), 0);
                     t.gameObject.SetActive(true);
                     visibleCrows.Add(t);
                 }
@@ -105,7 +106,7 @@ public class BrickManager : MonoBehaviour
                     Thunder t = GetThunder();
                     string[] pos = data.bricks[i].position.Split(',');
                     t.Init(this, data.bricks[i].hp, data.bricks[i].etc);
-                    t.transform.position = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), 0);
+                    t.transform.position = new Vector3(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture), 0);
                     t.gameObject.SetActive(true);
                     visibleThunder.Add(t);
                 }
@@ -114,7 +115,7 @@ public class BrickManager : MonoBehaviour
                     Bonus t = GetBonus();
                     string[] pos = data.bricks[i].position.Split(',');
                     t.Init(this, data.bricks[i].etc);
-                    t.transform.position = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), 0);
+                    t.transform.position = new Vector3(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture), 0);
                     t.gameObject.SetActive(true);
                     visibleBonus.Add(t);
                 }
@@ -122,7 +123,7 @@ public class BrickManager : MonoBehaviour
                 {
                     Dummy t = GetDummy();
                     string[] pos = data.bricks[i].position.Split(',');
-                    t.Init(this, new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), 0), data.bricks[i].etc);
+                    t.Init(this, new Vector3(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture), 0), data.bricks[i].etc);
                     t.gameObject.SetActive(true);
                     t.Move();
                     visibleDummy.Add(t);
@@ -151,7 +152,7 @@ public class BrickManager : MonoBehaviour
             BrickInfo info = new BrickInfo();
             info.type = 0;
             info.hp = visibleBricks[i].GetHP();
-            info.position = string.Format("{0},{1}", visibleBricks[i].transform.position.x, visibleBricks[i].transform.position.y);
+            info.position = string.Format(CultureInfo.InvariantCulture, "{0},{1}", visibleBricks[i].transform.position.x, visibleBricks[i].transform.position.y);
             info.etc = visibleBricks[i].GetTypeFlag();
             infos.Add(info);
         }
@@ -161,7 +162,7 @@ public class BrickManager : MonoBehaviour
             BrickInfo info = new BrickInfo();
             info.type = 1;
             info.hp = visibleCrows[i].GetHP();
-            info.position = string.Format("{0},{1}", visibleCrows[i].transform.position.x, visibleCrows[i].transform.position.y);
+            info.position = string.Format(CultureInfo.InvariantCulture, "{0},{1}", visibleCrows[i].transform.position.x, visibleCrows[i].transform.position.y);
             info.etc = -1;
             infos.Add(info);
         }
@@ -171,7 +172,7 @@ public class BrickManager : MonoBehaviour
             BrickInfo info = new BrickInfo();
             info.type = 2;
             info.hp = visibleThunder[i].GetHP();
-            info.position = string.Format("{0},{1}", visibleThunder[i].transform.position.x, visibleThunder[i].transform.position.y);
+            info.position = string.Format(CultureInfo.InvariantCulture, "{0},{1}", visibleThunder[i].transform.position.x, visibleThunder[i].transform.position.y);
             info.etc = visibleThunder[i].GetDirectFlag();
             infos.Add(info);
         }
@@ -181,7 +182,7 @@ public class BrickManager : MonoBehaviour
             BrickInfo info = new BrickInfo();
             info.type = 3;
             info.hp = -1;
-            info.position = string.Format("{0},{1}", visibleBonus[i].transform.position.x, visibleBonus[i].transform.position.y);
+            info.position = string.Format(CultureInfo.InvariantCulture, "{0},{1}", visibleBonus[i].transform.position.x, visibleBonus[i].transform.position.y);
             info.etc = visibleBonus[i].GetBonusType();
             infos.Add(info);
         }
@@ -191,7 +192,7 @@ public class BrickManager : MonoBehaviour
             BrickInfo info = new BrickInfo();
             info.type = 4;
             info.hp = -1;
-            info.position = string.Format("{0},{1}", visibleDummy[i].transform.position.x, visibleDummy[i].transform.position.y);
+            info.position = string.Format(CultureInfo.InvariantCulture, "{0},{1}", visibleDummy[i].transform.position.x, visibleDummy[i].transform.position.y);
             info.etc = visibleDummy[i].GetDummyType();
             infos.Add(info);
         }
@@ -913,7 +914,7 @@ public class BrickManager : MonoBehaviour
 
     IEnumerator NextAfterCheckDummy()
     {
-        if (visibleDummy.Count > 0)
+        while (visibleDummy.Count > 0)
         {
             yield return null;
         }

@@ -20,6 +20,8 @@ public class PlayerCamera : MonoBehaviour
 	private bool isLandscape = false;
 	// Rect 변경 여부
 	public bool isChangeRect = true;
+	// 기준 orthographic 사이즈
+	private float orthographicSize = 0f;
 
 	void Start()
 	{
@@ -29,6 +31,7 @@ public class PlayerCamera : MonoBehaviour
 			// 메인 카메라 설정
 			targetCamera = Camera.main;
 		}
+		orthographicSize = targetCamera.orthographicSize;
 
 		// 화면 조정
 		ScreenResize();
@@ -95,7 +98,7 @@ public class PlayerCamera : MonoBehaviour
 				else
 				{
 					// 카메라의 orthographic 사이즈 변경
-					targetCamera.orthographicSize /= screenAspect;
+					targetCamera.orthographicSize = orthographicSize / screenAspect;
 				}
 			}
 			else // 세로보다 작으면(좌우가 비는 경우)
@@ -114,7 +117,7 @@ public class PlayerCamera : MonoBehaviour
 				else
 				{
 					// 카메라의 orthographic 사이즈 변경
-					targetCamera.orthographicSize /= screenAspect;
+					targetCamera.orthographicSize = orthographicSize / screenAspect;
 				}
 			}	
 		}
@@ -137,7 +140,7 @@ public class PlayerCamera : MonoBehaviour
 				else
 				{
 					// 카메라의 orthographic 사이즈 변경
-					targetCamera.orthographicSize /= screenAspect;
+					targetCamera.orthographicSize = orthographicSize / screenAspect;
 				}
 			}
 			else // 크면(위아래가 비는 경우)
@@ -155,7 +158,7 @@ public class PlayerCamera : MonoBehaviour
 				else
 				{
 					// 카메라의 orthographic 사이즈 변경
-					targetCamera.orthographicSize /= screenAspect;
+					targetCamera.orthographicSize = orthographicSize / screenAspect;
 				}
 			}
 		}

@@ -150,7 +150,7 @@ public class TitleManager : MonoBehaviour
 			else
 			{
 				string format = "{0}";
-				if (rank > 10 && rank < 20)
+				if (rank % 100 > 10 && rank % 100 < 20)
 				{
 					format = "{0}th";
 				}

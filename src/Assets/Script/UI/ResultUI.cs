@@ -117,7 +117,7 @@ public class ResultUI : PopupBase
             {
                 string tail = "{0}";
 
-                if (rank > 10 && rank < 20)
+                if (rank % 100 > 10 && rank % 100 < 20)
                 {
                     tail = "{0}th";
                 }
@@ -222,6 +222,7 @@ public class ResultUI : PopupBase
         image.Apply();
 
         byte[] bytes = image.EncodeToPNG();
+        Destroy(image);
         string path = Application.persistentDataPath + "/GLShareImage.png";
         File.WriteAllBytes(path, bytes);
 

@@ -26,7 +26,7 @@ public class TweenSprite : Tween
     {
         float curveData = Mathf.Lerp(0, 1, percentage);
 
-        if(spriteRenderer != null)
+        if(spriteRenderer != null && sprites.Length > 0)
         {
             int index = (int)((sprites.Length - 1) * Mathf.Clamp(curveData, 0, 1));
 
