@@ -561,11 +561,11 @@ public class Shooter : MonoBehaviour
 
     public float Point2Angle(Vector3 point)
     {
-        return Mathf.Atan2(point.y, point.x) * 57.2957795f;
+        return Mathf.Atan2(point.y, point.x) * Mathf.Rad2Deg;
     }
 
     public Vector2 Angle2Direction(float angle)
     {
-        return new Vector2((float)Mathf.Cos(angle * Mathf.Deg2Rad), (float)Mathf.Sin(angle * Mathf.Deg2Rad));
+        return new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad));
     }
 }

@@ -346,7 +346,7 @@ public class BrickManager : MonoBehaviour
             }
             else if (!isIron && rowCount > 50 && rowCount % 6 == 0)
             {
-                bool iron = Random.Range(0, 10) % 3 == 0 ? true : false;
+                bool iron = Random.Range(0, 10) % 3 == 0;
                 brick.Init(this, iron ? ((rowCount + 1) * 2) : rowCount + 1, iron ? 2 : 0);
                 isIron = true;
             }
@@ -712,7 +712,7 @@ public class BrickManager : MonoBehaviour
 
                     if (clearUI != null)
                     {
-                        clearUI.Show(clearType); ;
+                        clearUI.Show(clearType);
                     }
                 }
 

@@ -74,7 +74,7 @@ public class PlayerCamera : MonoBehaviour
 		float screenRatio = 1.0f; // 디바이스 화면 비율
 
 		// 가로 여부 설정 (true가 가로, false가 세로)
-		isLandscape = (Screen.width > Screen.height) ? true : false;
+		isLandscape = Screen.width > Screen.height;
 		// 지정한 비율로 설정
 		ratioAspect = GetAspect(isLandscape);
 
@@ -82,7 +82,7 @@ public class PlayerCamera : MonoBehaviour
 		if (!isLandscape)
 		{
 			// 현재 화면의 비율
-			screenRatio = (float)Screen.height / (float)Screen.width;
+			screenRatio = (float)Screen.height / Screen.width;
 
 			// 현재 화면 비율이 설정한 비율보다 쿠거나 같으면(비율대로 되거나, 위아래가 비는 경우)
 			if (screenRatio >= ratioAspect)
@@ -107,7 +107,7 @@ public class PlayerCamera : MonoBehaviour
 				ratioAspect = GetAspect(!isLandscape);
 
 				// 화면 비율을 설정
-				screenAspect = (float)Screen.height / (float)Screen.width * ratioAspect;
+				screenAspect = (float)Screen.height / Screen.width * ratioAspect;
 				// Rect 변경을 사용하면
 				if(isChangeRect)
 				{
@@ -124,13 +124,13 @@ public class PlayerCamera : MonoBehaviour
 		else // 가로일 때
 		{
 			// 현재 화면의 비율
-			screenRatio = (float)Screen.height / (float)Screen.width;
+			screenRatio = (float)Screen.height / Screen.width;
 
 			// 현재 스크린 비율이 설정한 비율보다 작거나 같으면(비율대로 되거나, 좌우가 비는 경우)
 			if (screenRatio <= ratioAspect)
 			{
 				// 화면 비율을 설정
-				screenAspect = (float)Screen.height / (float)Screen.width / ratioAspect;
+				screenAspect = (float)Screen.height / Screen.width / ratioAspect;
 				// Rect 변경을 사용하면
 				if(isChangeRect)
 				{
@@ -148,7 +148,7 @@ public class PlayerCamera : MonoBehaviour
 				// 세로 비율 가져오기
 				ratioAspect = GetAspect(!isLandscape);
 				// 화면 비율을 설정
-				screenAspect = (float)Screen.width / (float)Screen.height / ratioAspect;
+				screenAspect = (float)Screen.width / Screen.height / ratioAspect;
 				// Rect 변경을 사용하면
 				if(isChangeRect)
 				{

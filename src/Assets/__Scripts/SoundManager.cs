@@ -57,7 +57,7 @@ public class SoundManager : MonoBehaviour
 	/// <returns><c>true</c> 벙어리이면 <c>false</c> 음악을 듣는다.</returns>
 	public bool IsMute()
 	{
-		return PlayerPrefs.GetInt("Mute", 0) == 1 ? true : false;
+		return PlayerPrefs.GetInt("Mute", 0) == 1;
 	}
 	/// <summary>
 	/// 오디오를 가져온다.
