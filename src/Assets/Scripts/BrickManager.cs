@@ -261,7 +261,6 @@ public class BrickManager : MonoBehaviour
         {
             if ((rowCount + 1) / 100 == 1)
             {
-                Debug.Log("aaaaaa");
                 createCount = Random.Range(0, 3) + 2;
             }
             else if ((rowCount + 1) / 100 == 2)
@@ -422,10 +421,6 @@ public class BrickManager : MonoBehaviour
             }
         }
         yield return null;
-
-        crows = null;
-        bonusTmps = null;
-
 
         // 마지막 생성된 Row숫자 전달
         if (stageManager != null)
@@ -594,8 +589,6 @@ public class BrickManager : MonoBehaviour
             {
                 tmp[i] = bricks[i];
             }
-
-            bricks = null;
 
             return tmp;
         }

@@ -22,9 +22,7 @@ public class TweenMoveTo : Tween
 
         if(moveCurve != null && moveCurve.keys.Length > 1)
         {
-            Vector3 tempData = Vector3.zero;
-
-            tempData = (endPosition - startPosition) * moveCurve.Evaluate(Mathf.Clamp(curveData, 0, 1));
+            Vector3 tempData = (endPosition - startPosition) * moveCurve.Evaluate(Mathf.Clamp(curveData, 0, 1));
             
             if(IsLocal == true)
             {

@@ -7,8 +7,6 @@ public class TweenRotateTo : Tween
 
     public bool IsLocal;
 
-    private Vector3 originRotation;
-
     public override void Start()
     {
         base.Start();

@@ -25,9 +25,7 @@ public class TweenScale : Tween
         float curveData = Mathf.Lerp(0, 1, percentage);
         if(scaleCurve != null && scaleCurve.keys.Length > 1)
         {
-            Vector3 tempScale = Vector3.zero;
-
-            tempScale = scaleValue * scaleCurve.Evaluate(Mathf.Clamp(curveData, 0, 1));
+            Vector3 tempScale = scaleValue * scaleCurve.Evaluate(Mathf.Clamp(curveData, 0, 1));
 
             transform.localScale = originScale + tempScale;
         }

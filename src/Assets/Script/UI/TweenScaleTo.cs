@@ -17,9 +17,7 @@ public class TweenScaleTo : Tween
         float curveData = Mathf.Lerp(0, 1, percentage);
         if(scaleCurve != null && scaleCurve.keys.Length > 1)
         {
-            Vector3 tempScale = Vector3.zero;
-
-            tempScale = (endScale - startScale) * scaleCurve.Evaluate(Mathf.Clamp(curveData, 0, 1));
+            Vector3 tempScale = (endScale - startScale) * scaleCurve.Evaluate(Mathf.Clamp(curveData, 0, 1));
 
             transform.localScale = startScale + tempScale;
         }

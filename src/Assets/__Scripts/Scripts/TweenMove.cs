@@ -56,10 +56,8 @@ public class TweenMove : Tween
 		if(moveCurve != null && moveCurve.keys.Length > 1)
 		{
 			// 이동 커브 방식
-			Vector3 curMove = Vector3.zero;
-
 			// 이동값에 비례한 커브값 적용
-			curMove = moveValue * (moveCurve.Evaluate(Mathf.Clamp(tweenValue, 0f, 1f)));
+			Vector3 curMove = moveValue * (moveCurve.Evaluate(Mathf.Clamp(tweenValue, 0f, 1f)));
 
 			// 로컬 포지션이면
 			if (IsLocal)
