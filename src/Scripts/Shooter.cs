@@ -48,11 +48,11 @@ public class Shooter : MonoBehaviour
 
     Vector3 startInput;
 
-    Vector2 Tiling = Vector2.one;
-    Vector2 Offset = Vector2.zero;
+    Vector2 lineTiling = Vector2.one;
+    Vector2 lineOffset = Vector2.zero;
 
-    Vector2 Tiling2 = Vector2.one;
-    Vector2 Offset2 = Vector2.zero;
+    Vector2 touchLineTiling = Vector2.one;
+    Vector2 touchLineOffset = Vector2.zero;
 
     float guideDistance = float.MaxValue;
 
@@ -199,13 +199,13 @@ public class Shooter : MonoBehaviour
             touchLine.SetPositions(new Vector3[] { start, end });
             touchLine.enabled = true;
 
-            Tiling2 = new Vector2(distance / touchLineTileSize, 1f);
+            touchLineTiling = new Vector2(distance / touchLineTileSize, 1f);
 
-            Offset2 -= Vector2.right * touchLineSpeed * Time.deltaTime;
-            Offset2.x = Offset2.x % 1f;
+            touchLineOffset -= Vector2.right * touchLineSpeed * Time.deltaTime;
+            touchLineOffset.x = touchLineOffset.x % 1f;
 
-            touchLine.material.SetTextureScale("_MainTex", Tiling2);
-            touchLine.material.SetTextureOffset("_MainTex", Offset2);
+            touchLine.material.SetTextureScale("_MainTex", touchLineTiling);
+            touchLine.material.SetTextureOffset("_MainTex", touchLineOffset);
         }
     }
 
@@ -546,14 +546,14 @@ public class Shooter : MonoBehaviour
 
                 if(isLineAnimation)
                 {
-                    Tiling = new Vector2(hit.distance / lineTileSize, 1f);
+                    lineTiling = new Vector2(hit.distance / lineTileSize, 1f);
 
 
-                    Offset -= Vector2.right * lineSpeed * Time.deltaTime;
-                    Offset.x = Offset.x % 1f;
+                    lineOffset -= Vector2.right * lineSpeed * Time.deltaTime;
+                    lineOffset.x = lineOffset.x % 1f;
 
-                    guideLine.material.SetTextureScale("_MainTex", Tiling);
-                    guideLine.material.SetTextureOffset("_MainTex", Offset);
+                    guideLine.material.SetTextureScale("_MainTex", lineTiling);
+                    guideLine.material.SetTextureOffset("_MainTex", lineOffset);
                 }
             }
         }

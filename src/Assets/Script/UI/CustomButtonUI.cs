@@ -85,7 +85,7 @@ public class CustomButtonUI : MonoBehaviour, IPointerDownHandler, IPointerExitHa
         press = true;
     }
 
-    public void OnPointerUp(PointerEventData evnetData)
+    public void OnPointerUp(PointerEventData eventData)
     {        
         if (upEvent != null)
         {
@@ -94,7 +94,7 @@ public class CustomButtonUI : MonoBehaviour, IPointerDownHandler, IPointerExitHa
         press = false;
     }
 
-    public void OnPointerExit(PointerEventData evnetData)
+    public void OnPointerExit(PointerEventData eventData)
     {
         if (exitEvent != null)
         {
